@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class CameraScaler : MonoBehaviour
+{
+	public bool maintainWidth = true;
+
+	[Range(-1f, 1f)]
+	public int adaptPosition;
+
+	private float defaultWidth;
+
+	private float defaultHeight;
+
+	private Vector3 CameraPos;
+
+	private void Start()
+	{
+		Camera component = GetComponent<Camera>();
+		CameraPos = component.transform.position;
+		defaultHeight = 5f;
+		defaultWidth = 2.8125f;
+		if (maintainWidth)
+		{
+			// Keeps the visible half-width at 2.8125 units. For example, a 9:16 aspect (0.5625)
+			// gives size 5, equal to defaultHeight.
+			component.orthographicSize = defaultWidth / Camera.main.aspect;
+			// An adaptPosition of -1 keeps the bottom edge where it sits at size 5, and 1 keeps
+			// the top edge.
+			component.transform.position = new Vector3(CameraPos.x, CameraPos.y + (float)adaptPosition * (defaultHeight - component.orthographicSize), CameraPos.z);
+		}
+		else
+		{
+			component.transform.position = new Vector3(CameraPos.x + (float)adaptPosition * (defaultWidth - component.orthographicSize * component.aspect), CameraPos.y, CameraPos.z);
+		}
+	}
+
+	private void Update()
+	{
+	}
+}
