@@ -40,9 +40,9 @@ public class ShipObject : MonoBehaviour
                 }
                 break;
             case ShipShop.ShipUnlockCondition.day:
-                // Only the Hours component is read, never whole days, and 12 hours of grace are
-                // added. A value of 1 needs Hours of at least 12.
-                if (OfflineEarning._instance.allTimeSinceFirstTime.Hours +12 >= conditionValue * 24)
+                // Whole hours since the first launch are read, and 12 hours of grace are added. A value
+                // of 1 needs at least 12 hours.
+                if (OfflineEarning._instance.allTimeSinceFirstTime.TotalHours +12 >= conditionValue * 24)
                 {
                     return true;
                 }

@@ -147,8 +147,7 @@ public class Upgrades : MonoBehaviour
 
     void SetOfflineEarningStats()
     {
-        // This price scales with missileSpawnRateLevel, not offlineEarningLevel.
-        offlineUpgrade.price = GetPrice(70, missileSpawnRateLevel * 2, 16, offlineEarningLevel);
+        offlineUpgrade.price = GetPrice(70, offlineEarningLevel * 2, 16, offlineEarningLevel);
         offlineUpgrade.priceText.text = CurrencyManager.GetSuffix(offlineUpgrade.price);
         offlinePercent = 1 + offlineEarningLevel;
         offlineUpgrade.levelText.text = "LVL " + offlineEarningLevel;
