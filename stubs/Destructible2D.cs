@@ -23,6 +23,7 @@ namespace Destructible2D
             }
             float half = pixels / 2f, scale = transform.localScale.x / pixelsPerUnit, angle = transform.eulerAngles.z * Mathf.Deg2Rad;
             float cos = (float)System.Math.Cos(angle) * scale, sin = (float)System.Math.Sin(angle) * scale;
+            Vector3 offset = transform.position - center;
             for (int i = 0; i < pixels; i++)
             {
                 for (int j = 0; j < pixels; j++)
@@ -33,8 +34,8 @@ namespace Destructible2D
                         continue;
                     }
                     // The pixel's place in the world, against the stamp's ellipse.
-                    float dx = (transform.position.x + x * cos - y * sin - center.x) / (size.x / 2);
-                    float dy = (transform.position.y + x * sin + y * cos - center.y) / (size.y / 2);
+                    float dx = (offset.x + x * cos - y * sin) / (size.x / 2);
+                    float dy = (offset.y + x * sin + y * cos) / (size.y / 2);
                     if (dx * dx + dy * dy <= 1)
                     {
                         cleared[i, j] = true;
