@@ -26,11 +26,11 @@ public class CameraScaler : MonoBehaviour
 			component.orthographicSize = defaultWidth / Camera.main.aspect;
 			// An adaptPosition of -1 keeps the bottom edge where it sits at size 5, and 1 keeps
 			// the top edge.
-			component.transform.position = new Vector3(CameraPos.x, CameraPos.y + (float)adaptPosition * (defaultHeight - component.orthographicSize), CameraPos.z);
+			component.transform.position = new Vector3(CameraPos.x, CameraPos.y + adaptPosition * (defaultHeight - component.orthographicSize), CameraPos.z);
 		}
 		else
 		{
-			component.transform.position = new Vector3(CameraPos.x + (float)adaptPosition * (defaultWidth - component.orthographicSize * component.aspect), CameraPos.y, CameraPos.z);
+			component.transform.position = new Vector3(CameraPos.x + adaptPosition * (defaultWidth - component.orthographicSize * component.aspect), CameraPos.y, CameraPos.z);
 		}
 	}
 

@@ -33,13 +33,13 @@ public class CoinShop : MonoBehaviour
 		{
 			// The pack amount is maxHp × 3 × multiplier. For example, 1000 × 3 × 5 = 15000, which
 			// shows as "15.0K".
-			coinTexts[i].text = CurrencyManager.GetSuffix((int)(LevelManager._instance.currentPlanet.maxHp * 3f * (float)multipliers[i])) + " COINS";
+			coinTexts[i].text = CurrencyManager.GetSuffix((int)(LevelManager._instance.currentPlanet.maxHp * 3f * multipliers[i])) + " COINS";
 		}
 	}
 
 	public void BuyCoinSuccessful(int id)
 	{
 		// id indexes multipliers and must match the index of the button's text in coinTexts.
-		CurrencyManager._instance.AddCoins(LevelManager._instance.currentPlanet.maxHp * 3f * (float)multipliers[id]);
+		CurrencyManager._instance.AddCoins(LevelManager._instance.currentPlanet.maxHp * 3f * multipliers[id]);
 	}
 }

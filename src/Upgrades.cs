@@ -169,7 +169,7 @@ public class Upgrades : MonoBehaviour
         shipFireRateUpgrade.price = GetPrice(75, shipFireRateLevel * 4, 27, shipFireRateLevel);
         shipFireRateUpgrade.priceText.text = CurrencyManager.GetSuffix(shipFireRateUpgrade.price);
         // The fire interval reaches its 0.2 s floor at level 46.
-        secondsToShoot = Mathf.Max(2.5f - (float)(shipFireRateLevel * 0.05f), 0.2f);
+        secondsToShoot = Mathf.Max(2.5f - (shipFireRateLevel * 0.05f), 0.2f);
         shipFireRateUpgrade.levelText.text = "LVL " + shipFireRateLevel;
     }
 
