@@ -15,22 +15,22 @@ public class CameraScaler : MonoBehaviour
 
 	private void Start()
 	{
-		Camera component = GetComponent<Camera>();
-		CameraPos = component.transform.position;
+		Camera cam = GetComponent<Camera>();
+		CameraPos = cam.transform.position;
 		defaultHeight = 5f;
 		defaultWidth = 2.8125f;
 		if (maintainWidth)
 		{
 			// Keeps the visible half-width at 2.8125 units. For example, a 9:16 aspect (0.5625)
 			// gives size 5, equal to defaultHeight.
-			component.orthographicSize = defaultWidth / Camera.main.aspect;
+			cam.orthographicSize = defaultWidth / Camera.main.aspect;
 			// An adaptPosition of -1 keeps the bottom edge where it sits at size 5, and 1 keeps
 			// the top edge.
-			component.transform.position = new Vector3(CameraPos.x, CameraPos.y + adaptPosition * (defaultHeight - component.orthographicSize), CameraPos.z);
+			cam.transform.position = new Vector3(CameraPos.x, CameraPos.y + adaptPosition * (defaultHeight - cam.orthographicSize), CameraPos.z);
 		}
 		else
 		{
-			component.transform.position = new Vector3(CameraPos.x + adaptPosition * (defaultWidth - component.orthographicSize * component.aspect), CameraPos.y, CameraPos.z);
+			cam.transform.position = new Vector3(CameraPos.x + adaptPosition * (defaultWidth - cam.orthographicSize * cam.aspect), CameraPos.y, CameraPos.z);
 		}
 	}
 

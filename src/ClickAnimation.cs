@@ -24,9 +24,9 @@ public class ClickAnimation : MonoBehaviour
 		// Thirty inactive objects are created up front and reused for floating texts.
 		for (int i = 0; i < 30; i++)
 		{
-			GameObject gameObject = Object.Instantiate(poolObject, parent);
-			gameObject.SetActive(value: false);
-			pool.Add(gameObject);
+			GameObject go = Object.Instantiate(poolObject, parent);
+			go.SetActive(value: false);
+			pool.Add(go);
 		}
 	}
 

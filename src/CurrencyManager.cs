@@ -27,7 +27,7 @@ public class CurrencyManager : MonoBehaviour
 
 	public static string GetSuffix(int num)
 	{
-		string empty = string.Empty;
+		string suffix = string.Empty;
 		string text = num.ToString();
 		// Values below 10000 are shown in full.
 		if (num < 10000)
@@ -39,41 +39,41 @@ public class CurrencyManager : MonoBehaviour
 		switch ((text.Length - 1) / 3)
 		{
 		case 0:
-			empty = string.Empty;
+			suffix = string.Empty;
 			break;
 		case 1:
-			empty = "K";
+			suffix = "K";
 			break;
 		case 2:
-			empty = "M";
+			suffix = "M";
 			break;
 		case 3:
-			empty = "B";
+			suffix = "B";
 			break;
 		case 4:
-			empty = "T";
+			suffix = "T";
 			break;
 		case 5:
-			empty = "Qa";
+			suffix = "Qa";
 			break;
 		case 6:
-			empty = "Qi";
+			suffix = "Qi";
 			break;
 		case 7:
-			empty = "S";
+			suffix = "S";
 			break;
 		}
 		if (text.Length % 3 == 1)
 		{
-			return text.Substring(0, 1) + "." + text.Substring(1, 1) + text.Substring(2, 1) + empty;
+			return text.Substring(0, 1) + "." + text.Substring(1, 1) + text.Substring(2, 1) + suffix;
 		}
 		if (text.Length % 3 == 2)
 		{
-			return text.Substring(0, 1) + text.Substring(1, 1) + "." + text.Substring(2, 1) + empty;
+			return text.Substring(0, 1) + text.Substring(1, 1) + "." + text.Substring(2, 1) + suffix;
 		}
 		if (text.Length % 3 == 0)
 		{
-			return text.Substring(0, 1) + text.Substring(1, 1) + text.Substring(2, 1) + empty;
+			return text.Substring(0, 1) + text.Substring(1, 1) + text.Substring(2, 1) + suffix;
 		}
 		return string.Empty;
 	}
